@@ -1,0 +1,16 @@
+using System;
+
+/// <summary>
+/// Pairs a store product id with the callback to run when the purchase completes.
+/// </summary>
+public class IAPRequest
+{
+    public readonly string productId;
+    public readonly Func<int> callback;
+
+    public IAPRequest(string id, Func<int> callback)
+    {
+        productId = id;
+        this.callback = callback;
+    }
+}
