@@ -1,5 +1,4 @@
 using System;
-using Shaders.Scripts;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
