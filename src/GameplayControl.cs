@@ -354,6 +354,7 @@ public class GameplayControl : MonoBehaviour
         if (!currentBall)
         {
             CreateBall();
+            gameUI.gameObject.SetActive(true);
             camAnimator.SetTrigger("MoveCam");
         }
     }
