@@ -105,15 +105,18 @@ public abstract class GameTest
     protected static void PushInto(Func<SegmentBehavior, bool> target, int framesAfter = 40) =>
         PushAt(angle => Segments().Any(s => target(s) && Inside(angle, s, 10)), framesAfter);
 
-    /// <summary>Breaks the current ring with right hits only.</summary>
-    protected static void ClearRing()
+    /// <summary>Breaks the current ring with right hits only; gives the colour of the last.</summary>
+    protected static Material ClearRing()
     {
         CircleBehavior current = Ring;
+        Material last = null;
         for (int i = 0; i < 30 && Ring == current && Segments().Count > 0; i++)
         {
+            last = BallColor;
             PushInto(s => s.GetSegmentColor() == BallColor);
         }
         Assert.True(Ring != current || Segments().Count == 0);
+        return last;
     }
 
     protected static string Text(string name) => Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.name == name)?.text;

@@ -72,10 +72,11 @@ public class JobTests : GameTest
         RunUntil(() => Game.Score == 1, 30);
         Assert.Equal("+1", Text("Flying score"));
         Assert.True(trail.startWidth > width);
+        Engine.Run(10);
         CircleBehavior first = Ring;
-        ClearRing();
+        Material last = ClearRing();
         Assert.NotSame(first, Ring);
-        Assert.Contains(BallColor, Ring.GetColors());
+        Assert.Same(last, Segments()[0].GetSegmentColor());
         Engine.Run(80);
         Transform bar = Object.FindObjectOfType<ProgressBar>().transform;
         Assert.Equal(new Color(1, 1, 0), bar.GetChild(1).GetComponent<SpriteRenderer>().color);
@@ -144,6 +145,8 @@ public class JobTests : GameTest
     public void Job09_Restart()
     {
         Play();
+        Game.Stage = 3;
+        Game.Score = 5;
         PushInto(s => s.GetSegmentColor() != BallColor);
         CircleBehavior old = Ring;
         Assert.True(Taps.Tap("restart"));

@@ -68,7 +68,7 @@ public class RuleTests : GameTest
     public void Ring_SegmentCountGrowsWithStageUpToItsCap()
     {
         Boot();
-        Game.Stage = 9;
+        Game.Stage = 20;
         Game.CreateCircle();
         RingPlaced();
         Assert.Equal(6, Segments().Count);
