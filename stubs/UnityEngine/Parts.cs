@@ -101,8 +101,7 @@ namespace UnityEngine
     {
         private MinMaxGradient startColor, lifetimeColor, trailColor, trailLifetimeColor;
         private MinMaxCurve startSize, rateOverTime;
-
-        public int particleCount { get; private set; }
+        private int particleCount;
         public MainModule main => new MainModule(this);
         public ColorOverLifetimeModule colorOverLifetime => new ColorOverLifetimeModule(this);
         public TrailModule trails => new TrailModule(this);
@@ -273,7 +272,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
-        public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteAll() => values.Clear();
 
         public static void Save()

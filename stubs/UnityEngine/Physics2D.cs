@@ -44,7 +44,7 @@ namespace UnityEngine
         internal Collision2D(Collider2D other) { collider = other; }
 
         /// <summary>The other collider of the contact.</summary>
-        public Collider2D collider { get; }
+        private Collider2D collider { get; }
         public GameObject gameObject => collider.gameObject;
     }
 

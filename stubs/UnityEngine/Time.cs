@@ -11,8 +11,6 @@ namespace UnityEngine
         public static float fixedUnscaledDeltaTime => 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static float time => (float)Engine.scaledTime;
-        public static float unscaledTime => (float)Engine.realTime;
-        public static float realtimeSinceStartup => (float)Engine.realTime;
     }
 
     public class YieldInstruction
