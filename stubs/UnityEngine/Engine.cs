@@ -187,6 +187,10 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Wakes what is active in the object's hierarchy, once it has become active.</summary>
+        internal static void WakeTree(GameObject root) =>
+            Wake(Subtree(root).Where(g => g.activeInHierarchy).SelectMany(g => g.components).ToList());
+
         /// <summary>OnDisable for what is about to go inactive; its coroutines stop.</summary>
         internal static void Disable(GameObject gameObject)
         {
@@ -398,7 +402,7 @@ namespace UnityEngine
             }
             if (!building && copy.inScene && copy.activeInHierarchy)
             {
-                Wake(Subtree(copy).Where(g => g.activeInHierarchy).SelectMany(g => g.components).ToList());
+                WakeTree(copy);
             }
             return (T)map[original];
         }

@@ -97,7 +97,7 @@ namespace UnityEngine
             activeSelf_ = value;
             if (value && activeInHierarchy && inScene && !Engine.building)
             {
-                Engine.Wake(Engine.Subtree(this).Where(g => g.activeInHierarchy).SelectMany(g => g.components));
+                Engine.WakeTree(this);
             }
         }
 
