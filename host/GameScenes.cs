@@ -17,6 +17,8 @@ namespace Host
         // The scene's buttons and screens that Taps needs to know about.
         public static GameObject blocker, pauseScreen, deathScreen, rateUs, comingSoonPrefab;
         public static readonly Dictionary<string, GameObject> buttons = new Dictionary<string, GameObject>();
+        // The progress points' fills for the current stage and a complete one, also read by the printout.
+        public static readonly Color CurrentStageColor = new Color(1, 1, 0), StageCompleteColor = new Color(0, 1, 0);
 
         public static void Register()
         {
@@ -165,7 +167,7 @@ namespace Host
                 GameObject point = Make("Point " + (i + 1), progressBar.transform, i * 0.5f - 1f, 0);
                 points.Add(point.AddComponent<ProgressPointBehavior>().Set("_renderer", Renderer(point, blank, new Material("Point", Color.white)))
                     .Set("_strokeRenderer", Renderer(Make("Stroke", point.transform), blank, null)).Set("offset", new Vector3(0, 1, 0))
-                    .Set("offsetDivider", 8).Set("colorCurrentStage", new Color(1, 1, 0)).Set("colorStageComplete", new Color(0, 1, 0))
+                    .Set("offsetDivider", 8).Set("colorCurrentStage", CurrentStageColor).Set("colorStageComplete", StageCompleteColor)
                     .Set("colorPointDisappear", new Color(1, 1, 1, 0)).Set("trembleOffset", new Vector3(0.25f, 0, 0))
                     .Set("trembleOffsetDecreaser", new Vector3(0.125f, 0, 0)).Set("trembleSpeed", 0.05f));
             }

@@ -48,7 +48,7 @@ namespace Host
             }
         }
 
-        /// <summary>The screen as text: each shown text by its object's name, then the ball and the ring.</summary>
+        /// <summary>The screen as text: each shown text by its object's name, then the stage bar, the ball and the ring.</summary>
         public static string Describe()
         {
             string texts = string.Join(" | ", Object.FindObjectsOfType<Text>().Reverse().Select(t => t.name + ": " + t.text));
@@ -60,6 +60,13 @@ namespace Host
             }
             screen += Object.FindObjectOfType<FlashBehavior>() ? " | Flash" : "";
             screen += Object.FindObjectOfType<BossBehavior>() ? " | Boss" : "";
+            ProgressBar bar = Object.FindObjectOfType<ProgressBar>();
+            if (bar)
+            {
+                string[] points = bar.transform.Cast<Transform>().Select(point => point.GetComponent<SpriteRenderer>().color.ToString()).Select(fill =>
+                    fill == GameScenes.StageCompleteColor.ToString() ? "done" : fill == GameScenes.CurrentStageColor.ToString() ? "now" : "-").ToArray();
+                screen += $"\n  Bar: {string.Join(", ", points)} (boss)";
+            }
             BallBehavior ball = Object.FindObjectOfType<BallBehavior>();
             if (ball)
             {
@@ -78,7 +85,7 @@ namespace Host
                     }
                     screen += $" {behavior.GetSegmentColor()?.name} {Angle(segment.GetChild(0))}-{Angle(segment.GetChild(segment.childCount - 1))}°";
                     screen += string.Concat(segment.Cast<Transform>().SelectMany(part => part.Cast<Transform>()).Select(item =>
-                        item.GetComponent<PerfectBehavior>() ? " +perfect" : item.GetComponent<MushroomBehavior>() ? " +mushroom" : ""));
+                        item.GetComponent<PerfectBehavior>() ? $" +perfect at {Angle(item)}°" : item.GetComponent<MushroomBehavior>() ? $" +mushroom at {Angle(item)}°" : ""));
                     screen += behavior.CanBeTouched() ? "," : " (coming),";
                 }
             }
