@@ -55,7 +55,7 @@ namespace Host
             GameObject sound = Make("Audio", null);
             sound.AddComponent<AudioSource>();
             AudioPlayer audioPlayer = sound.AddComponent<AudioPlayer>();
-            foreach (string clip in new[] { "pushBall", "ballCreation", "ballDeath", "perfectHit", "tap", "stagePassing", "bossCreation", "bossFree", "mushroomCollected" })
+            foreach (string clip in new[] { "pushBall", "ballCreation", "ballDeath", "perfectHit", "tap", "segmentHit", "circleDestroyed", "stagePassing", "bossCreation", "bossFree", "mushroomCollected" })
             {
                 audioPlayer.Set(clip, AudioClip.Create(clip, 4410, 1, 44100, false));
             }

@@ -13,6 +13,7 @@ public class AudioPlayer : MonoBehaviour
         ballDeath,
         perfectHit,
         tap;
+    [SerializeField]
     AudioClip
         segmentHit,
         circleDestroyed;
@@ -42,10 +43,13 @@ public class AudioPlayer : MonoBehaviour
     {
         // The count includes this instance, so more than one means an earlier player already
         // persists across scenes.
-        if (FindObjectsOfType<AudioPlayer>().Length > 1) Destroy(gameObject);
+        bool duplicate = FindObjectsOfType<AudioPlayer>().Length > 1;
+        if (duplicate) Destroy(gameObject);
         else DontDestroyOnLoad(gameObject);
 
         gameplayControl = FindObjectOfType<GameplayControl>();
+        // A duplicate leaves the persisting player's clips and source in place.
+        if (duplicate) return;
 
         var player = GetComponent<AudioPlayer>();
 

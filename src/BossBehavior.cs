@@ -45,14 +45,14 @@ public class BossBehavior : MonoBehaviour {
   }
 
   /// <summary>
-  /// The scale grows from zero by sizeIncreaser each step. The loop ends only when it lands exactly
-  /// on the base scale.
+  /// The scale grows from zero towards the base scale by sizeIncreaser's length each step, and ends on
+  /// it.
   /// </summary>
   private IEnumerator TuneSize() {
     baseSize = transform.localScale;
     transform.localScale = Vector3.zero;
     do {
-      transform.localScale += sizeIncreaser;
+      transform.localScale = Vector3.MoveTowards(transform.localScale, baseSize, sizeIncreaser.magnitude);
       yield return new WaitForSeconds(Time.deltaTime);
     } while (transform.localScale != baseSize);
   }

@@ -137,9 +137,7 @@ public class SegmentBehavior : MonoBehaviour
             {
                 colorMaterials.Remove(culturedBackColors[0]);
             }
-            // The maximum is excluded here as well, so the last remaining material is never
-            // chosen.
-            int materialIndex = Random.Range(0, colorMaterials.Count - 1);
+            int materialIndex = Random.Range(0, colorMaterials.Count);
             segmentColor = colorMaterials[materialIndex];
         }
         foreach (Transform segmentPart in transform)

@@ -46,6 +46,15 @@ public class JobTests : GameTest
         float angle = Ring.transform.eulerAngles.z;
         Engine.Run(10);
         Assert.NotEqual(angle, Ring.transform.eulerAngles.z);
+        Game.Stage = 20;
+        var colours = new System.Collections.Generic.HashSet<Material>();
+        for (int ring = 0; ring < 3; ring++)
+        {
+            Game.CreateCircle();
+            Engine.Frame();
+            colours.UnionWith(Segments().Select(s => s.GetSegmentColor()));
+        }
+        Assert.Equal(4, colours.Count);
     }
 
     [Fact]

@@ -84,10 +84,13 @@ public class RuleTests : GameTest
         Assert.Equal("Background 1", background.GetComponent<SpriteRenderer>().sprite.name);
         Game.Stage = 5;
         Game.BossFight();
+        BossBehavior boss = Object.FindObjectOfType<BossBehavior>().Set("sizeIncreaser", new Vector3(0.3f, 0.3f, 0.3f));
         Game.CreateBossCircle();
         Engine.Frame();
-        Assert.Equal("Boss 2", Object.FindObjectOfType<BossBehavior>().GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal("Boss 2", boss.GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal("Boss part 2", Ring.GetComponentInChildPart().sprite.name);
+        Engine.Run(20);
+        Assert.Equal(Vector3.one, boss.transform.localScale);
     }
 
     [Fact]
