@@ -370,7 +370,7 @@ public class BallBehavior : MonoBehaviour {
       if (newStartSizeConstant >= perfectAuraConstantMaxSize) {
         newStartSizeConstant = perfectAuraConstantMaxSize;
         ParticleSystem.EmissionModule secondStageParticleEmission = secondStageParticle.emission;
-        secondStageParticleEmission.rateOverTime = (perfectMult - 10) * secondSetagePerfectMultipliyer;
+        secondStageParticleEmission.rateOverTime = (localPerfectMult - 10) * secondSetagePerfectMultipliyer;
       }
       else {
         ParticleSystem.EmissionModule secondStageParticleEmission = secondStageParticle.emission;
@@ -386,5 +386,6 @@ public class BallBehavior : MonoBehaviour {
       }
       perfectTrailEmissionModule.rateOverTime = newRateOverTime;
     }
+    CaclulateTrailParams(0);
   }
 }

@@ -54,7 +54,7 @@ public class BallMovePattern : MonoBehaviour {
   }
 
   /// <summary>
-  /// Runs once after the delay. It re-enables movement and resumes the orbit growth if it has not
+  /// Runs once after the delay. It re-enables movement and restarts the orbit growth if it has not
   /// finished.
   /// </summary>
   private void CheckMoving() {
@@ -63,6 +63,7 @@ public class BallMovePattern : MonoBehaviour {
     }
 
     if (myMoveHeight < moveHeight) {
+      StopAllCoroutines();
       StartCoroutine(OrbitTuner());
     }
   }

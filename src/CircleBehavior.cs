@@ -204,12 +204,12 @@ public class CircleBehavior : MonoBehaviour {
   }
 
   private void CreatePerfectAt(List<int> segmentIndex) {
-    int rng = Random.Range(0, segmentIndex.Count-1);
+    int rng = Random.Range(0, segmentIndex.Count);
     transform.GetChild(segmentIndex[rng]).GetComponent<SegmentBehavior>().CreatePerfect();
   }
   
   private void CreateMushroomAt(List<int> segmentIndex) {
-    int rng = Random.Range(0, segmentIndex.Count-1);
+    int rng = Random.Range(0, segmentIndex.Count);
     transform.GetChild(segmentIndex[rng]).GetComponent<SegmentBehavior>().CreateMushroom();
   }
 

@@ -11,11 +11,6 @@ public class ProgressPointBehavior : MonoBehaviour
     [SerializeField] private float duration = 1.0f;
     private Color lerpedColor = Color.white;
 
-    /// <summary>
-    /// Shared 0..1 progress for both colour coroutines; whichever one finishes sets it back to 0.
-    /// </summary>
-    private float t = 0;
-
     [SerializeField] private Vector3 pointIncreaser;
 
     [SerializeField] private Vector3 pointMaxSize;
@@ -84,6 +79,8 @@ public class ProgressPointBehavior : MonoBehaviour
 
     private IEnumerator ChangeColorCoroutine(Color currentColor, Color colorNext)
     {
+        // Each colour coroutine keeps its own 0..1 progress, so fill and stroke fade side by side.
+        float t = 0;
         do
         {
             // t is capped only before it is added to, so the last step can pass 1. Color.Lerp
@@ -98,12 +95,11 @@ public class ProgressPointBehavior : MonoBehaviour
             yield return new WaitForFixedUpdate();
 
         } while (t < 1);
-
-        t = 0;
     }
 
     private IEnumerator ChangeStrokeColorCoroutine(Color currentColor, Color colorNext)
     {
+        float t = 0;
         do
         {
             if (t < 1)
@@ -115,8 +111,6 @@ public class ProgressPointBehavior : MonoBehaviour
             yield return new WaitForFixedUpdate();
 
         } while (t < 1);
-
-        t = 0;
     }
 
     private IEnumerator DecreaseLastStageCoroutine()
@@ -194,7 +188,7 @@ public class ProgressPointBehavior : MonoBehaviour
         Vector3 finishPosition = transform.position + offset;
         do
         {
-            transform.position -= offset / offsetDivider;
+            transform.position += offset / offsetDivider;
             yield return new WaitForFixedUpdate();
         }
         while (transform.position.y < finishPosition.y);

@@ -86,15 +86,13 @@ public class SegmentBehavior : MonoBehaviour
 
     public void CreatePerfect()
     {
-        // Random.Range(int, int) excludes the maximum, so the last child is never picked; with 4
-        // parts the index is 0..2.
-        int segmentPartNumber = Random.Range(0, transform.childCount - 1);
+        int segmentPartNumber = Random.Range(0, transform.childCount);
         myPerfect = Instantiate(perfectPrefab, transform.GetChild(segmentPartNumber));
     }
 
     public void CreateMushroom()
     {
-        int segmentPartNumber = Random.Range(0, transform.childCount - 1);
+        int segmentPartNumber = Random.Range(0, transform.childCount);
         myMushroom = Instantiate(mushroomPrefab, transform.GetChild(segmentPartNumber));
     }
 

@@ -18,6 +18,7 @@ public class TextPopUp : MonoBehaviour
 
     public void PopUp()
     {
+        StopAllCoroutines();
         StartCoroutine(PopUpCoroutine());
     }
     private IEnumerator PopUpCoroutine()
@@ -31,5 +32,6 @@ public class TextPopUp : MonoBehaviour
             textScale -= textDecreaser;
             yield return new WaitForFixedUpdate();
         }
+        textTransform.localScale = baseScale;
     }
 }
