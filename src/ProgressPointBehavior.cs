@@ -149,7 +149,7 @@ public class ProgressPointBehavior : MonoBehaviour
     private IEnumerator PointTrembleOnBossFight()
     {
         // Swings to alternate sides of the start position. Each swing shrinks trembleOffset by
-        // trembleOffsetDecreaser. For example, 0.3 with 0.1 gives three swings and then a return
+        // trembleOffsetDecreaser, down to zero. For example, 0.3 with 0.1 gives three swings and then a return
         // to the base position.
         int tremblePositionSine = 1;
         Vector3 basePosition = transform.position;
@@ -168,7 +168,7 @@ public class ProgressPointBehavior : MonoBehaviour
                 yield return new WaitForFixedUpdate();
             }
             while (transform.position != trembleTargetPosition);
-            trembleOffset -= trembleOffsetDecreaser;
+            trembleOffset = Vector3.MoveTowards(trembleOffset, Vector3.zero, trembleOffsetDecreaser.magnitude);
             tremblePositionSine *= -1;
 
             if(trembleOffset == Vector3.zero)

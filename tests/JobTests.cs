@@ -131,12 +131,16 @@ public class JobTests : GameTest
     public void Job08_StagesAndBoss()
     {
         Play();
+        Transform bossPoint = Object.FindObjectOfType<ProgressBar>().transform.GetChild(4);
+        bossPoint.GetComponent<ProgressPointBehavior>().Set("trembleOffset", new Vector3(0.25f, 0, 0)).Set("trembleOffsetDecreaser", new Vector3(0.1f, 0, 0));
+        float x = bossPoint.position.x;
         for (int ring = 0; ring < 4; ring++)
         {
             ClearRing();
         }
         Assert.True(Ring.GetComponent<BossCircleBehavior>());
         RingPlaced();
+        Assert.Equal(x, bossPoint.position.x, 3);
         Assert.True(Object.FindObjectOfType<BossBehavior>());
         int money = Game.Money;
         ClearRing();
