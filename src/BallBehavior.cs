@@ -217,8 +217,8 @@ public class BallBehavior : MonoBehaviour {
   /// particles use the exact material colour.
   /// </summary>
   private void SetColor(List<Material> colors, int choice) {
-    ParticleSystem.ColorOverLifetimeModule main = particleComponent.colorOverLifetime;
-    ParticleSystem.ColorOverLifetimeModule mainAura = particleAuraComponent.colorOverLifetime;
+    ParticleSystem.ColorOverLifetimeModule colorOverLifetime = particleComponent.colorOverLifetime;
+    ParticleSystem.ColorOverLifetimeModule auraColorOverLifetime = particleAuraComponent.colorOverLifetime;
     ParticleSystem.TrailModule trails = secondStageParticle.trails;
     ParticleSystem.TrailModule trails1 = secondStageParticleTrail.trails;
     Gradient gradient = new Gradient();
@@ -260,8 +260,8 @@ public class BallBehavior : MonoBehaviour {
     // Old aura particles are cleared and three are emitted at once, so the colour change shows
     // immediately.
     particleAuraComponent.Clear();
-    main.color = gradient;
-    mainAura.color = gradientAura;
+    colorOverLifetime.color = gradient;
+    auraColorOverLifetime.color = gradientAura;
     trails.colorOverTrail = colors[choice].color;
     trails.colorOverLifetime = gColorOverLifetime;
     trails1.colorOverTrail = colors[choice].color;

@@ -89,14 +89,14 @@ public class CircleBehavior : MonoBehaviour {
     CalculateAmountOfSegments();
     circlePartsInSegment = new int[segmentsCount];
     int partFirstAvailableIndex = 0;
-    int countOfUsedParts = circleParts.Length;
+    int countOfRemainingParts = circleParts.Length;
     for (int i = 0; i < circlePartsInSegment.Length; i++) {
       segments.Add(Instantiate(segmentPrefab, transform));
       if (i < circlePartsInSegment.Length - 1) {
         // Each segment takes from the min up to an even share of the parts that remain. The last
         // segment gets whatever is left.
-        circlePartsInSegment[i] = Random.Range(minCirclePartInSegment, countOfUsedParts / (circlePartsInSegment.Length - i));
-        countOfUsedParts -= circlePartsInSegment[i];
+        circlePartsInSegment[i] = Random.Range(minCirclePartInSegment, countOfRemainingParts / (circlePartsInSegment.Length - i));
+        countOfRemainingParts -= circlePartsInSegment[i];
         var lastPartIndex = partFirstAvailableIndex + circlePartsInSegment[i] - 1;
         for(int y = partFirstAvailableIndex; y <= lastPartIndex; y++) {
           circleParts[partFirstAvailableIndex].transform.parent = segments[i].transform;
@@ -165,7 +165,7 @@ public class CircleBehavior : MonoBehaviour {
   /// that finds it. Each group on a normal ring gets one perfect or mushroom.
   /// </summary>
   private void FindSameColors() {
-    List<int> index = new List<int>();
+    List<int> groupedIndexes = new List<int>();
     for (int i = 0; i < transform.childCount-1; i++) {
 
       List<int> sameColorSegmentsIndex = new List<int>();
@@ -173,14 +173,14 @@ public class CircleBehavior : MonoBehaviour {
         
         if (transform.GetChild(i).GetComponent<SegmentBehavior>().GetSegmentColor() ==
             transform.GetChild(y).GetComponent<SegmentBehavior>().GetSegmentColor()) {
-          if (!index.Contains(i)) {
+          if (!groupedIndexes.Contains(i)) {
             sameColorSegmentsIndex.Add(i);
-            index.Add(i);
+            groupedIndexes.Add(i);
             
           }
-          if (!index.Contains(y)) {
+          if (!groupedIndexes.Contains(y)) {
             sameColorSegmentsIndex.Add(y);
-            index.Add(y);
+            groupedIndexes.Add(y);
           }
         }
       }

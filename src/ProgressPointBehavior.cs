@@ -151,14 +151,14 @@ public class ProgressPointBehavior : MonoBehaviour
         // Swings to alternate sides of the start position. Each swing shrinks trembleOffset by
         // trembleOffsetDecreaser, down to zero. For example, 0.3 with 0.1 gives three swings and then a return
         // to the base position.
-        int tremblePositionSine = 1;
+        int tremblePositionSign = 1;
         Vector3 basePosition = transform.position;
 
         // trembleOffset is used up and never restored, so a second boss call on the same point
         // does not move it.
         while (trembleOffset != Vector3.zero)
         {
-            Vector3 currentTrembleOffset = trembleOffset * tremblePositionSine;
+            Vector3 currentTrembleOffset = trembleOffset * tremblePositionSign;
             Vector3 trembleTargetPosition = basePosition + currentTrembleOffset;
             do
             {
@@ -169,7 +169,7 @@ public class ProgressPointBehavior : MonoBehaviour
             }
             while (transform.position != trembleTargetPosition);
             trembleOffset = Vector3.MoveTowards(trembleOffset, Vector3.zero, trembleOffsetDecreaser.magnitude);
-            tremblePositionSine *= -1;
+            tremblePositionSign *= -1;
 
             if(trembleOffset == Vector3.zero)
             {

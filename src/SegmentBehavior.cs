@@ -126,14 +126,14 @@ public class SegmentBehavior : MonoBehaviour
         {
             // Otherwise the last colour in the circle's list is removed from the choices. For the
             // final segment, the first colour is removed too.
-            List<Material> culturedBackColors = baseCircle.GetColors();
-            if(culturedBackColors.Count > 0)
+            List<Material> circleColors = baseCircle.GetColors();
+            if(circleColors.Count > 0)
             {
-                colorMaterials.Remove(culturedBackColors[culturedBackColors.Count - 1]);
+                colorMaterials.Remove(circleColors[circleColors.Count - 1]);
             }
             if(baseCircle.GetSegmentsCreated() == baseCircle.GetSegmentCount() - 1)
             {
-                colorMaterials.Remove(culturedBackColors[0]);
+                colorMaterials.Remove(circleColors[0]);
             }
             int materialIndex = Random.Range(0, colorMaterials.Count);
             segmentColor = colorMaterials[materialIndex];
