@@ -105,8 +105,6 @@ public class BallMovePattern : MonoBehaviour {
         currentMoveSpeedPerFrame += currentMoveSpeedIncreaser;
       }
 
-      float currentMoveSpeed = moveSpeedPerFrame * Time.deltaTime;
-      
       Vector3 newPosition = new Vector3(x, y, transform.position.z);
 
       // The position is absolute around the world origin, not relative to a parent.

@@ -63,7 +63,6 @@ public class ProgressPointBehavior : MonoBehaviour
 
     public void ShowCurrentStage()
     {
-        Color currentColor = _renderer.material.GetColor("_Color");
         StartCoroutine(ChangeColorCoroutine(nullColor, colorCurrentStage));
     }
 

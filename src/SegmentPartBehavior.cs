@@ -62,12 +62,12 @@ public class SegmentPartBehavior : MonoBehaviour
                     // its segment.
                     if (myCircle.GetPerfect())
                     {
-                        GameObject perfect = Instantiate(perfectBoom, ball.transform.position, Quaternion.identity, transform) as GameObject;
+                        Instantiate(perfectBoom, ball.transform.position, Quaternion.identity, transform);
                         myCircle.PerfectHit(mySpriteRenderer.sharedMaterial);
                     }
                     else
                     {
-                        GameObject boom = Instantiate(hitBoom, ball.transform.position, Quaternion.identity, transform) as GameObject;
+                        GameObject boom = Instantiate(hitBoom, ball.transform.position, Quaternion.identity, transform);
                         ParticleSystem.MainModule setting = boom.GetComponent<ParticleSystem>().main;
                         setting.startColor = mySpriteRenderer.sharedMaterial.color;
 
