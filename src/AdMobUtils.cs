@@ -21,10 +21,10 @@ public class AdMobUtils
     /// </summary>
     private AdMobUtils()
     {
-        MobileAds.Initialize("YOUR_ADMOB_APP_ID");
+        MobileAds.Initialize(TalritixAppConfig.APP_ID);
 
-        bannerView = new BannerView("YOUR_BANNER_AD_UNIT_ID",
-            AdSize.Banner, AdPosition.Bottom);
+        bannerView = new BannerView(TalritixAppConfig.BANNER_PLACEMENT,
+            AdSize.Banner, TalritixAppConfig.BANNER_POSITION);
 
         rewardedVideoAd = RewardBasedVideoAd.Instance;
 
@@ -65,7 +65,7 @@ public class AdMobUtils
         if (interstitial != null) {
             interstitial.Destroy();
         }
-        interstitial = new InterstitialAd("YOUR_INTERSTITIAL_AD_UNIT_ID");
+        interstitial = new InterstitialAd(TalritixAppConfig.INTERSTITIAL_PLACEMENT);
 
         interstitial.OnAdClosed += new EventHandler<EventArgs>(OnInterstitialClosed);
 
@@ -81,7 +81,7 @@ public class AdMobUtils
         // Clears any listener from an earlier show, so a reward is never sent to a stale callback.
         rewardListener = null;
         rewardedVideoAd.LoadAd(ConstructAdRequest(), 
-            "YOUR_REWARDED_AD_UNIT_ID");
+            TalritixAppConfig.REWARDED_PLACEMENT);
     }
 
     public bool IsInterstitialLoaded()

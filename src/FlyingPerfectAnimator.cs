@@ -8,6 +8,6 @@ public class FlyingPerfectAnimator : FlyingScoreAnimator
     protected override void MoveObject()
     {
         // Steps a fixed flyingSpeed per call, not scaled by time.
-        transform.position = Vector3.MoveTowards(transform.position, new Vector3(0, 0), flyingSpeed);
+        transform.position = Vector3.MoveTowards(transform.position, Vector3.zero, flyingSpeed);
     }
 }

@@ -47,7 +47,7 @@ public class SegmentBehavior : MonoBehaviour
     {
         // The segment counts as placed and becomes touchable only after it reaches the centre. The
         // part colliders are enabled only here.
-        while (transform.localPosition != new Vector3(0, 0))
+        while (transform.localPosition != Vector3.zero)
         {
             transform.localPosition = Vector2.MoveTowards(transform.localPosition, transform.parent.position, (tunePositionSpeed * Time.deltaTime));
             yield return new WaitForSeconds(waitForSecondsForTune);

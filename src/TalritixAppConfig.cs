@@ -8,9 +8,6 @@ public static class TalritixAppConfig
     public const int REWARD_DELAY_IN_SECONDS = 7200;
     public const string FB_URL = "https://fb.me/examplegamestudio";
     public static readonly string RATE_URL = "market://details?id=com.example.colorcage";
-    /// <summary>
-    /// Ads are listed here, but AdMobUtils uses its own literal ids and position.
-    /// </summary>
     public const AdPosition BANNER_POSITION = AdPosition.Bottom;
 
     // Supported IAP types
