@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>The rules that the jobs rest on.</summary>
+/// <summary>The rules that gameplay rests on.</summary>
 public class RuleTests : GameTest
 {
     [Fact]

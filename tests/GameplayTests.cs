@@ -7,11 +7,11 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>One test a job, played as the host plays it.</summary>
-public class JobTests : GameTest
+/// <summary>One test for each thing the game does, played as the host plays it.</summary>
+public class GameplayTests : GameTest
 {
     [Fact]
-    public void Job01_Start()
+    public void Start_PreloaderLoadsGameplayWithSavedPrefsAndTheMenu()
     {
         Engine.Reset();
         PlayerPrefs.DeleteAll();
@@ -29,7 +29,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_Ring()
+    public void Ring_SegmentsFlyIntoPlaceInEveryColourAndTheRingTurns()
     {
         Boot(3);
         Engine.Run(2);
@@ -58,7 +58,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job03_Play()
+    public void Play_SpawnsTheBallAndGameUiThenTheProgressBar()
     {
         Boot();
         RingPlaced();
@@ -72,7 +72,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job04_PushAndHit()
+    public void Push_RightColourScoresAndClearingTheRingMovesTheBarOn()
     {
         Play();
         TrailRenderer trail = Ball.GetComponent<TrailRenderer>();
@@ -92,7 +92,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05_Death()
+    public void Death_WrongColourKillsTheBallAndSavesTheRecord()
     {
         PlayWhere(ThreeColours);
         PushInto(s => s.GetSegmentColor() == BallColor);
@@ -104,7 +104,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_Perfect()
+    public void Perfect_NextRightHitBreaksEverySegmentOfThatColour()
     {
         PlayWhere(() => Segments().Any(s => s.GetSegmentColor() == BallColor && s.GetComponentInParts<PerfectBehavior>()));
         Material color = BallColor;
@@ -118,7 +118,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07_Mushroom()
+    public void Mushroom_AddsAndSavesMoney()
     {
         PlayWhere(() => Object.FindObjectOfType<MushroomBehavior>());
         MushroomBehavior mushroom = Object.FindObjectOfType<MushroomBehavior>();
@@ -128,7 +128,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08_StagesAndBoss()
+    public void Boss_FreedAfterTheBarsRingsPaysMoneyAndRaisesTheStage()
     {
         Play();
         Transform bossPoint = Object.FindObjectOfType<ProgressBar>().transform.GetChild(4);
@@ -155,7 +155,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_Restart()
+    public void Restart_BackToTheMenuAtStageOneAndPlayAgain()
     {
         Play();
         Game.Stage = 3;
@@ -173,7 +173,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_PauseAndResume()
+    public void Pause_StopsTheGameUntilResumed()
     {
         Play();
         Assert.True(Taps.Tap("pause"));
@@ -188,7 +188,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11_Sound()
+    public void Sound_ToggledSavedAndUsedForEffects()
     {
         Boot();
         Assert.True(Taps.Tap("sound"));
@@ -198,7 +198,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12_Present()
+    public void Present_GivesTwentyMoneyThenWaitsTwoHours()
     {
         Boot();
         Assert.Equal("ready", Text("Present"));
@@ -213,7 +213,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13_ShopFacebookAndRate()
+    public void Menu_ShopFacebookAndRateButtons()
     {
         Boot();
         Assert.True(Taps.Tap("shop"));
@@ -224,7 +224,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14_TalritixService()
+    public void Talritix_PrefsUserDataTimerLinksAdsAndEvents()
     {
         PlayerPrefs.DeleteAll();
         GameAnalytics.events.Clear();
